@@ -27,6 +27,7 @@ namespace BrowserAppAppCompleteGenericAdmin
         public static void Main() {
             BrowserAppAppCompleteGenericAdmin.App app = new BrowserAppAppCompleteGenericAdmin.App();
             app.InitializeComponent();
+            app.Run();
         }
     }
 }
