@@ -48,6 +48,7 @@ namespace BrowserAppAppCompleteGenericAdmin
                     ecoSpace.Active = false;
 				MessageBox.Show(exception.Message);
 				MainGrid.Visibility = System.Windows.Visibility.Collapsed;
+				LogonGrid.Visibility = System.Windows.Visibility.Visible;
             }
 		}
 
