@@ -1,12 +1,6 @@
 using System;
 using System.Windows;
 using System.Diagnostics;
-using System.Windows.Controls;
-using AppCompleteGeneric;
-using AppCompleteGenericCommon;
-using Eco.Handles;
-using Eco.WPF;
-using Eco.ViewModel.Runtime;
 namespace BrowserAppAppCompleteGenericAdmin
 {
     public partial class App : Application
