@@ -178,14 +178,14 @@ namespace BrowserAppAppCompleteGenericAdmin
             ecoSpace.GetPersistenceService().Refresh(true);
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void LogOnButton_Click(object sender, RoutedEventArgs e)
         {
             LogonGrid.Visibility = System.Windows.Visibility.Collapsed;
             MainGrid.Visibility = System.Windows.Visibility.Visible;
             DoAfterLogOn();
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void CloseErrorButton_Click(object sender, RoutedEventArgs e)
         {
             Error.Visibility = Visibility.Collapsed;
         }
