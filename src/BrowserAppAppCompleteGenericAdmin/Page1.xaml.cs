@@ -73,10 +73,10 @@ namespace BrowserAppAppCompleteGenericAdmin
                 EnsureAppExistingAndPicked(DatabaseIdentity.Primapple);
             else if (e.ViewModelColumn.Name == "A2")
                 EnsureAppExistingAndPicked(DatabaseIdentity.OSCARUAT);
-            Eco.ObjectRepresentation.IElement iEl = e.ViewModelColumn.ViewModel.GetOclVariableValueFromName("vPickedApp");
+            Eco.ObjectRepresentation.IElement pickedAppElement = e.ViewModelColumn.ViewModel.GetOclVariableValueFromName("vPickedApp");
             ACApplication aCApplication = null;
-            if (iEl != null && (iEl.AsObject) is ACApplication)
-                aCApplication = (iEl.AsObject) as ACApplication;
+            if (pickedAppElement != null && pickedAppElement.AsObject is ACApplication)
+                aCApplication = pickedAppElement.AsObject as ACApplication;
             if (aCApplication != null)
             {
                 if (e.ViewModelColumn.Name == "StartApp")
@@ -94,12 +94,12 @@ namespace BrowserAppAppCompleteGenericAdmin
                     }
                 }
             }
-            Eco.ObjectRepresentation.IElement iEl2 = e.ViewModelColumn.ViewModel.GetOclVariableValueFromName("vCurrent_ACApplicationVersion");
+            Eco.ObjectRepresentation.IElement currentVersionElement = e.ViewModelColumn.ViewModel.GetOclVariableValueFromName("vCurrent_ACApplicationVersion");
             ACApplicationVersion aCApplicationVersion = null;
             string tempFile = "";
-            if (iEl2 != null && (iEl2.AsObject) is ACApplicationVersion)
+            if (currentVersionElement != null && currentVersionElement.AsObject is ACApplicationVersion)
             {
-                aCApplicationVersion = (iEl2.AsObject) as ACApplicationVersion;
+                aCApplicationVersion = currentVersionElement.AsObject as ACApplicationVersion;
                 tempFile = Common.DirectoryForTempAss() + @"\" + aCApplicationVersion.ACApplication.Name;
             }
             if (e.ViewModelColumn.Name == "Update")
@@ -146,7 +146,7 @@ namespace BrowserAppAppCompleteGenericAdmin
                 if (aCApplication != null && aCApplication.CurrentVersion != null)
                 {
                     var modelLayer = RunningModelEcoSpaceBase.GetModelLayerForACApplicationVersion(aCApplication.CurrentVersion.ModlrFile, pathForTempAss);
-                    System.Text.StringBuilder result = new StringBuilder();
+                    StringBuilder result = new StringBuilder();
                     bool mustUpdate = false;
                     List<string> list = null;
                     RunningModelEcoSpaceBase.PrototypeRunGetNewRunningModelEcoSpace_Typed(aCApplication.GetCurrentCheckSumstring(), modelLayer, pathForTempAss, result, ref mustUpdate, aCApplication.DatabaseIdentity, ref list);
